@@ -1,0 +1,16 @@
+using System;
+using UnityEngine;
+
+public class DelayAudio : MonoBehaviour {
+
+	AudioSource audioSource;
+
+	void Start() {
+		audioSource = GetComponent<AudioSource> ();
+		// Starting at a random point in the first minute keeps looping sources from sounding in
+		// sync.
+		float pos = UnityEngine.Random.Range (0f, 60f);
+		audioSource.time = pos;
+		audioSource.Play();
+	}
+}

@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+
+
+/// <summary>
+/// Queues actions from any thread so they can run later on the thread that calls RunPending.
+/// </summary>
+public class Dispatcher : IDispatcher
+{
+    private readonly object stateLock = new object();
+    private readonly List<Action> pending = new List<Action>();
+
+    public void Invoke(Action fn)
+    {
+        lock (stateLock)
+        {
+            this.pending.Add(fn);
+        }
+    }
+
+    public void RunPending()
+    {
+        lock (stateLock)
+        {
+            foreach (Action fn in this.pending)
+            {
+                // These run while the lock is held, so an action that calls Invoke on another
+                // thread waits until the whole batch ends.
+                fn();
+            }
+            pending.Clear();
+        }
+    }
+}
