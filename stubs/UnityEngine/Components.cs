@@ -23,8 +23,15 @@ namespace UnityEngine
         public Vector3 velocity;
         public RigidbodyConstraints constraints;
 
+        /// <summary>A body joined by a hinge hands its forces on to the connected body.</summary>
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
+            var joint = GetComponent<HingeJoint>();
+            if (joint != null && joint.connectedBody != null)
+            {
+                joint.connectedBody.AddForce(force, mode);
+                return;
+            }
             velocity += force / mass * (mode == ForceMode.Impulse ? 1 : Time.deltaTime);
         }
     }

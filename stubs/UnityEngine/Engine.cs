@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: time, input, logging, settings, scenes, and Engine, the host side
-// that makes scenes and runs frames for the example and the tests.
+// Stand-in for the Unity engine: time, input, logging, settings, scenes, a plain physics step, and
+// Engine, the host side that makes scenes and runs frames for the example and the tests.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -100,6 +100,7 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<GameObject> doomed = new List<GameObject>();
         static readonly List<Routine> routines = new List<Routine>();
+        static HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
         static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static int activeScene;
@@ -136,6 +137,65 @@ namespace UnityEngine
             behaviours.Clear();
             doomed.Clear();
             routines.Clear();
+            contacts.Clear();
+        }
+
+        /// <summary>Gravity and motion for free bodies, resting on solid colliders, then the
+        /// contact messages of overlapping colliders where one has a rigidbody.</summary>
+        static void Physics()
+        {
+            var colliders = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>())
+                .Select(c => new { collider = c, body = c.attachedRigidbody }).ToList();
+            var solids = colliders.Where(c => c.body == null && !c.collider.isTrigger).Select(c => c.collider).ToList();
+            foreach (var body in objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Rigidbody>()))
+            {
+                var joint = body.GetComponent<HingeJoint>();
+                if (joint != null && joint.connectedBody != null)
+                {
+                    continue;
+                }
+                body.velocity += Vector3.up * (-9.81f * Time.deltaTime);
+                body.transform.position += body.velocity * Time.deltaTime;
+                var own = body.GetComponent<Collider>();
+                if (own == null || body.velocity.y > 0)
+                {
+                    continue;
+                }
+                foreach (var solid in solids.Where(s => Overlap(own, s)))
+                {
+                    var p = body.transform.position;
+                    body.transform.position = new Vector3(p.x, solid.transform.position.y + (solid.size.y + own.size.y) / 2, p.z);
+                    body.velocity = new Vector3(body.velocity.x, 0, body.velocity.z);
+                }
+            }
+            var touching = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                for (int j = 0; j < colliders.Count; j++)
+                {
+                    Collider a = colliders[i].collider, b = colliders[j].collider;
+                    if (colliders[i].body == null || (colliders[j].body != null && j < i) || a.gameObject == b.gameObject || !Overlap(a, b))
+                    {
+                        continue;
+                    }
+                    var pair = (a, b);
+                    touching.Add(pair);
+                    bool trigger = a.isTrigger || b.isTrigger, again = contacts.Contains(pair);
+                    if (trigger || !again)
+                    {
+                        string message = !trigger ? "OnCollisionEnter" : again ? "OnTriggerStay" : "OnTriggerEnter";
+                        a.gameObject.SendMessage(message, trigger ? (object)b : new Collision(b.gameObject));
+                        b.gameObject.SendMessage(message, trigger ? (object)a : new Collision(a.gameObject));
+                    }
+                }
+            }
+            contacts = touching;
+        }
+
+        static bool Overlap(Collider a, Collider b)
+        {
+            Vector3 d = a.transform.position - b.transform.position, s = (a.size + b.size) / 2;
+            return Math.Abs(d.x) < s.x && Math.Abs(d.y) < s.y && Math.Abs(d.z) < s.z;
         }
 
         /// <summary>Runs one frame with the given keys held, by Unity's key names.</summary>
@@ -144,6 +204,7 @@ namespace UnityEngine
             Application.isPlaying = true;
             Input.before = Input.held;
             Input.held = new HashSet<string>(keys);
+            Physics();
             Each(b => !b.awoken, b => { b.awoken = true; Call(b, "Awake"); });
             Each(b => !b.started, b => { b.started = true; Call(b, "Start"); });
             Each(b => true, b => Call(b, "Update"));
