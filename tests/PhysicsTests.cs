@@ -2,17 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Counts the copies made of the object it is on.</summary>
-public class Counted : MonoBehaviour
-{
-    public static int made;
-
-    void Awake()
-    {
-        made++;
-    }
-}
-
 public class PhysicsTests : World
 {
     public PhysicsTests()
@@ -133,10 +122,9 @@ public class PhysicsTests : World
         cook.DistanceText = jump.DistanceText;
         cook.BestDistanceText = jump.BestDistanceText;
         cook.BloodPlane = Prefab("Blood").transform;
-        cook.BloodPlane.gameObject.AddComponent<Counted>();
+        cook.BloodPlane.gameObject.AddComponent<Recorded>();
         cook.Swaearsounds = new[] { new AudioClip { name = "swear" } };
         cook.DeathMusic = jump.DeathMusic;
-        Counted.made = 0;
         Frames(145);
         Assert.Equal(0, cook.transform.position.z);
         Frames(10);
@@ -152,7 +140,7 @@ public class PhysicsTests : World
         var music = jump.transform.parent.GetComponent<AudioSource>();
         Assert.Equal(jump.DeathMusic, music.clip);
         Assert.True(music.isPlaying);
-        Assert.Equal(5, Counted.made);
+        Assert.Equal(5, Recorded.all.Count);
         Frames(10);
         Assert.True(jump.SushiText.gameObject.active);
         Assert.Equal("Distance : 7", jump.DistanceText.GetComponent<Text>().text);

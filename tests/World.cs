@@ -6,12 +6,24 @@ using Xunit;
 // The engine stand-in has one world per process, so tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+/// <summary>Records the copies made of the object it is on, as they wake.</summary>
+public class Recorded : MonoBehaviour
+{
+    public static readonly List<Recorded> all = new List<Recorded>();
+
+    void Awake()
+    {
+        all.Add(this);
+    }
+}
+
 /// <summary>Each test starts from an empty world and builds what it needs as a scene would.</summary>
 public abstract class World
 {
     protected World()
     {
         Engine.Reset();
+        Recorded.all.Clear();
     }
 
     protected static GameObject Make(string name, Vector3 position = default(Vector3))
