@@ -31,6 +31,7 @@ public class ButtonBoxTests : World
     {
         Box("Floor", Vector3.zero, new Vector3(100, 1, 100));
         var body = Creature(new Vector3(0, 1, 0), 1).GetComponent<Rigidbody>();
+        Engine.Frame();
         Hold("0");
         try
         {

@@ -161,7 +161,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                foreach (var solid in solids.Where(s => Overlap(own, s)))
+                foreach (var solid in solids.Where(s => Overlap(own.transform.position, own.size, s.transform.position, s.size)))
                 {
                     var p = body.transform.position;
                     body.transform.position = new Vector3(p.x, solid.transform.position.y + (solid.size.y + own.size.y) / 2, p.z);
@@ -169,12 +169,14 @@ namespace UnityEngine
                 }
             }
             var touching = new HashSet<(Collider, Collider)>();
-            for (int i = 0; i < colliders.Count; i++)
+            var placed = colliders.Select(c => new { c.collider, c.body, at = c.collider.transform.position }).ToList();
+            var moving = placed.Where(c => c.body != null).ToList();
+            for (int i = 0; i < moving.Count; i++)
             {
-                for (int j = 0; j < colliders.Count; j++)
+                foreach (var other in placed)
                 {
-                    Collider a = colliders[i].collider, b = colliders[j].collider;
-                    if (colliders[i].body == null || (colliders[j].body != null && j < i) || a.gameObject == b.gameObject || !Overlap(a, b))
+                    Collider a = moving[i].collider, b = other.collider;
+                    if ((other.body != null && moving.IndexOf(other) < i) || a.gameObject == b.gameObject || !Overlap(moving[i].at, a.size, other.at, b.size))
                     {
                         continue;
                     }
@@ -192,9 +194,9 @@ namespace UnityEngine
             contacts = touching;
         }
 
-        static bool Overlap(Collider a, Collider b)
+        static bool Overlap(Vector3 a, Vector3 aSize, Vector3 b, Vector3 bSize)
         {
-            Vector3 d = a.transform.position - b.transform.position, s = (a.size + b.size) / 2;
+            Vector3 d = a - b, s = (aSize + bSize) / 2;
             return Math.Abs(d.x) < s.x && Math.Abs(d.y) < s.y && Math.Abs(d.z) < s.z;
         }
 
