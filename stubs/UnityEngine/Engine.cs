@@ -218,10 +218,7 @@ namespace UnityEngine
                 }
             }
             Each(b => true, b => Call(b, "LateUpdate"));
-            foreach (var o in doomed.ToList())
-            {
-                Mark(o);
-            }
+            doomed.ForEach(Mark);
             doomed.Clear();
             objects.RemoveAll(o => o.destroyed);
             behaviours.RemoveAll(b => b.destroyed);
