@@ -23,13 +23,15 @@ namespace UnityEngine
         public Vector3 velocity;
         public RigidbodyConstraints constraints;
 
-        /// <summary>A body joined by a hinge hands its forces on to the connected body.</summary>
+        /// <summary>The body its hinge joins it to, if any: it hands its forces on to that body and
+        /// does not move by itself.</summary>
+        internal Rigidbody connected => GetComponent<HingeJoint>()?.connectedBody;
+
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            var joint = GetComponent<HingeJoint>();
-            if (joint != null && joint.connectedBody != null)
+            if (connected != null)
             {
-                joint.connectedBody.AddForce(force, mode);
+                connected.AddForce(force, mode);
                 return;
             }
             velocity += force / mass * (mode == ForceMode.Impulse ? 1 : Time.deltaTime);

@@ -144,13 +144,13 @@ namespace UnityEngine
         /// contact messages of overlapping colliders where one has a rigidbody.</summary>
         static void Physics()
         {
-            var colliders = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>())
+            var active = objects.Where(o => o.activeInHierarchy).ToList();
+            var colliders = active.SelectMany(o => o.components.OfType<Collider>())
                 .Select(c => new { collider = c, body = c.attachedRigidbody }).ToList();
             var solids = colliders.Where(c => c.body == null && !c.collider.isTrigger).Select(c => c.collider).ToList();
-            foreach (var body in objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Rigidbody>()))
+            foreach (var body in active.SelectMany(o => o.components.OfType<Rigidbody>()))
             {
-                var joint = body.GetComponent<HingeJoint>();
-                if (joint != null && joint.connectedBody != null)
+                if (body.connected != null)
                 {
                     continue;
                 }
