@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -132,10 +131,7 @@ public class CreatureTests : World
         }
         var player = Make("Player");
         player.tag = "Player";
-        var log = new StringWriter();
-        var console = Console.Out;
-        Console.SetOut(log);
-        try
+        var log = Printed(() =>
         {
             Frames(3);
             var tiles = Recorded.all.Where(r => r.gameObject.name == "Floor" || r.gameObject.name == "Sushi").ToList();
@@ -155,17 +151,13 @@ public class CreatureTests : World
             Assert.All(tiles, t => Assert.Equal(t.transform.position.z >= 20, (bool)t));
             player.transform.position = new Vector3(0, 0, 299);
             Engine.Frame();
-            Assert.DoesNotContain("#4", log.ToString());
-            player.transform.position = new Vector3(0, 0, 300);
-            Engine.Frame();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
+        });
+        Assert.DoesNotContain("#4", log);
+        player.transform.position = new Vector3(0, 0, 300);
+        log += Printed(() => Engine.Frame());
         foreach (var budget in new[] { "#1 (10 ", "#2 (35 ", "#3 (85 ", "#4 (160 " })
         {
-            Assert.Contains("Generated section " + budget, log.ToString());
+            Assert.Contains("Generated section " + budget, log);
         }
     }
 }

@@ -9,19 +9,8 @@ public class ExampleTests : World
     [Fact]
     public void PlayLoadsTheGameAndAKickMovesTheBodyForward()
     {
-        var output = new StringWriter();
-        var console = Console.Out;
         Console.SetIn(new StringReader("click Play\n\na\n\n"));
-        Console.SetOut(output);
-        try
-        {
-            Program.Main();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        var bodies = output.ToString().Split('\n').Select(line => Regex.Match(line, @"^[\d.]+s body \(.*, (.*)\)")).Where(m => m.Success).ToList();
+        var bodies = Printed(Program.Main).Split('\n').Select(line => Regex.Match(line, @"^[\d.]+s body \(.*, (.*)\)")).Where(m => m.Success).ToList();
         Assert.Equal(4, bodies.Count);
         Assert.Equal("0.00", bodies[0].Groups[1].Value);
         Assert.True(float.Parse(bodies[3].Groups[1].Value) > 0);

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -108,6 +110,23 @@ public abstract class World
             }
         }
         return jump;
+    }
+
+    /// <summary>What the action prints on standard output.</summary>
+    protected static string Printed(Action act)
+    {
+        var output = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            act();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
     }
 
     protected static void Frames(int count, params string[] keys)
