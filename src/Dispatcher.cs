@@ -22,13 +22,16 @@ public class Dispatcher : IDispatcher
     {
         lock (stateLock)
         {
-            foreach (Action fn in this.pending)
+            // The batch is taken out first, so an action that calls Invoke on this thread queues
+            // for the next call.
+            Action[] batch = this.pending.ToArray();
+            pending.Clear();
+            foreach (Action fn in batch)
             {
                 // These run while the lock is held, so an action that calls Invoke on another
                 // thread waits until the whole batch ends.
                 fn();
             }
-            pending.Clear();
         }
     }
 }

@@ -74,23 +74,26 @@ public class OctoController
             //for every button read its state from the serial port
             bool button = (port.ReadByte() == 1);
 
-            //set button states
-            if (button)
+            //set button states; ButtonDown changes them on the main thread too
+            lock (ports)
             {
-                // A held button that has already been seen as down stays pressed, so down fires
-                // once per press.
-                if (ports[i] != ButtonState.pressed)
-                    ports[i] = ButtonState.down;
-            }
-            else if (ports[i] == ButtonState.down ||
-                ports[i] == ButtonState.pressed)
-            {
-                ports[i] = ButtonState.up;
+                if (button)
+                {
+                    // A held button that has already been seen as down stays pressed, so down
+                    // fires once per press.
+                    if (ports[i] != ButtonState.pressed)
+                        ports[i] = ButtonState.down;
+                }
+                else if (ports[i] == ButtonState.down ||
+                    ports[i] == ButtonState.pressed)
+                {
+                    ports[i] = ButtonState.up;
 
-            }
-            else if (ports[i] == ButtonState.up)
-            {
-                ports[i] = ButtonState.clear;
+                }
+                else if (ports[i] == ButtonState.up)
+                {
+                    ports[i] = ButtonState.clear;
+                }
             }
         }
     }
@@ -137,12 +140,15 @@ public class OctoController
 
         // Reading a down state turns it into pressed, so ButtonDown is true for only one caller
         // per press.
-        bool result = (ports[button] == ButtonState.down);
-        if (result)
+        lock (ports)
         {
-            ports[button] = ButtonState.pressed;
+            bool result = (ports[button] == ButtonState.down);
+            if (result)
+            {
+                ports[button] = ButtonState.pressed;
+            }
+            return result;
         }
-        return result;
 
     }
     public static bool ButtonPressed(int button)
@@ -203,7 +209,7 @@ public class OctoController
                     continue;
 
                 //create session with port
-                port = new SerialPort(name, 9600, Parity.None, 0);
+                port = new SerialPort(name, 9600, Parity.None, 8);
                 port.ReadTimeout = 1000;
                 port.WriteTimeout = 1000;
 

@@ -5,7 +5,6 @@ public class TestPlayerMove : MonoBehaviour {
     var tx = Input.GetAxis("Horizontal");
     var tz = Input.GetAxis("Vertical");
 
-    // Moves by the raw axis value each frame with no deltaTime, so speed depends on frame rate.
-    transform.localPosition += new Vector3(tx, 0f, tz);
+    transform.localPosition += new Vector3(tx, 0f, tz) * Time.deltaTime;
   }
 }

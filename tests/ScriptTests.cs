@@ -60,6 +60,14 @@ public class ScriptTests : World
         dispatcher.RunPending();
         Assert.Equal(new[] { 0, 1, 2 }, ran.Select(r => r.Item1));
         Assert.All(ran, r => Assert.Equal(Thread.CurrentThread.ManagedThreadId, r.Item2));
+
+        // An action that queues another on this thread: that one waits for the next call.
+        dispatcher.Invoke(() => dispatcher.Invoke(() => ran.Add(Tuple.Create(3, 0))));
+        dispatcher.RunPending();
+        Assert.Equal(3, ran.Count);
+        dispatcher.RunPending();
+        dispatcher.RunPending();
+        Assert.Equal(new[] { 0, 1, 2, 3 }, ran.Select(r => r.Item1));
     }
 
     [Fact]
@@ -117,7 +125,7 @@ public class ScriptTests : World
         Engine.Frame("right");
         Engine.Frame("right", "up");
         Engine.Frame("left");
-        Assert.Equal(new Vector3(1, 0, 1), mover.transform.position);
+        Assert.Equal(new Vector3(1, 0, 1) * Time.deltaTime, mover.transform.position);
     }
 
     [Fact]
