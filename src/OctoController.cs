@@ -23,13 +23,13 @@ public class OctoController
     };
     //global variables used for controlling the serial port
     private static SerialPort port;
-    private static ButtonState[] ports = new ButtonState[10];
+    private static ButtonState[] buttonStates = new ButtonState[10];
     /// <summary>
     /// Ports that failed the handshake are never probed again during this run.
     /// </summary>
     private static Dictionary<string, bool> portsTried = new Dictionary<string, bool>();
     private static BackgroundWorker worker = new BackgroundWorker();
-    private static bool first = false;
+    private static bool handlerAttached = false;
 
     private static void init()
     {
@@ -52,17 +52,17 @@ public class OctoController
         //set buttons to known state
         for (int i = 0; i < 10; i++)
         {
-            ports[i] = ButtonState.clear;
+            buttonStates[i] = ButtonState.clear;
         }
 
         //create thread to read port
         Debug.Log("init");
         // The handler is attached only once, because init can run many times.
-        if (!first)
+        if (!handlerAttached)
         {
             worker.DoWork += new DoWorkEventHandler(ReadInput);
         }
-        first = true;
+        handlerAttached = true;
         worker.RunWorkerAsync();
     }
     private static void ReadInput(object sender, EventArgs e)
@@ -75,24 +75,24 @@ public class OctoController
             bool button = (port.ReadByte() == 1);
 
             //set button states; ButtonDown changes them on the main thread too
-            lock (ports)
+            lock (buttonStates)
             {
                 if (button)
                 {
                     // A held button that has already been seen as down stays pressed, so down
                     // fires once per press.
-                    if (ports[i] != ButtonState.pressed)
-                        ports[i] = ButtonState.down;
+                    if (buttonStates[i] != ButtonState.pressed)
+                        buttonStates[i] = ButtonState.down;
                 }
-                else if (ports[i] == ButtonState.down ||
-                    ports[i] == ButtonState.pressed)
+                else if (buttonStates[i] == ButtonState.down ||
+                    buttonStates[i] == ButtonState.pressed)
                 {
-                    ports[i] = ButtonState.up;
+                    buttonStates[i] = ButtonState.up;
 
                 }
-                else if (ports[i] == ButtonState.up)
+                else if (buttonStates[i] == ButtonState.up)
                 {
-                    ports[i] = ButtonState.clear;
+                    buttonStates[i] = ButtonState.clear;
                 }
             }
         }
@@ -140,12 +140,12 @@ public class OctoController
 
         // Reading a down state turns it into pressed, so ButtonDown is true for only one caller
         // per press.
-        lock (ports)
+        lock (buttonStates)
         {
-            bool result = (ports[button] == ButtonState.down);
+            bool result = (buttonStates[button] == ButtonState.down);
             if (result)
             {
-                ports[button] = ButtonState.pressed;
+                buttonStates[button] = ButtonState.pressed;
             }
             return result;
         }
@@ -189,9 +189,8 @@ public class OctoController
         }
 
         // Unlike ButtonDown, this changes no state, so it can be called freely.
-        bool result = (ports[button] == ButtonState.down ||
-            ports[button] == ButtonState.pressed);
-        return result;
+        return (buttonStates[button] == ButtonState.down ||
+            buttonStates[button] == ButtonState.pressed);
     }
     /// <summary>
     /// Probes each untried port with an "octo?" message and keeps the first one that answers
