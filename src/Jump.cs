@@ -19,7 +19,7 @@ public class Jump : MonoBehaviour
     bool j = false;
     bool k = false;
     bool l = false;
-    bool z = false;
+    bool semicolon = false;
 
     public bool fellOff = false;
     bool jumping = false;
@@ -56,11 +56,11 @@ public class Jump : MonoBehaviour
         j = j || Input.GetKeyDown("j");
         k = k || Input.GetKeyDown("k");
         l = l || Input.GetKeyDown("l");
-        z = z || Input.GetKeyDown(";");
+        semicolon = semicolon || Input.GetKeyDown(";");
 
         // Each frame with any latched key starts another ResetJump, and every one of them clears
         // all flags 0.15 s later.
-        if ((a || s || d || f || j || k || l || z))
+        if (a || s || d || f || j || k || l || semicolon)
         {
             StartCoroutine(ResetJump());
         }
@@ -80,7 +80,7 @@ public class Jump : MonoBehaviour
     }
     IEnumerator ResetJump()
     {
-        if (a && s && d && f && j && k && l && z)
+        if (a && s && d && f && j && k && l && semicolon)
         {
             // jumping blocks a second impulse from the overlapping ResetJump coroutines started
             // within the same window.
@@ -98,7 +98,7 @@ public class Jump : MonoBehaviour
         j = false;
         k = false;
         l = false;
-        z = false;
+        semicolon = false;
         jumping = false;
     }
     IEnumerator ResetInvulnerable()
