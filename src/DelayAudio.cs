@@ -9,8 +9,7 @@ public class DelayAudio : MonoBehaviour {
 		audioSource = GetComponent<AudioSource> ();
 		// Starting at a random point in the first minute keeps looping sources from sounding in
 		// sync.
-		float pos = UnityEngine.Random.Range (0f, 60f);
-		audioSource.time = pos;
+		audioSource.time = UnityEngine.Random.Range (0f, 60f);
 		audioSource.Play();
 	}
 }

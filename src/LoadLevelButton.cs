@@ -37,20 +37,20 @@ public class LoadLevelButton : MonoBehaviour
             }
         }
 
-        bool val = true;
-        // val ends true if any of buttons 0–7 went down this frame, so any new press quits from a
-        // restart screen.
+        bool anyButtonDown = true;
+        // anyButtonDown ends true if any of buttons 0–7 went down this frame, so any new press quits
+        // from a restart screen.
         for (int i = 0; i <= 7; i++)
         {
             // ButtonDown also marks the button as pressed, so this loop takes the down edge that
             // other callers in the same frame would get.
             if (!OctoController.ButtonDown(i))
             {
-                val = false;
+                anyButtonDown = false;
             }
-            else { val = true; break; }
+            else { anyButtonDown = true; break; }
         }
-        if (val)
+        if (anyButtonDown)
         {
             if (Restart)
             {
