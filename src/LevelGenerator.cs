@@ -24,7 +24,7 @@ public class LevelGenerator : MonoBehaviour
     }
 
     /// <summary>
-    /// A generated group of objects, with the z where it starts, kept so it can be destroyed once
+    /// A generated group of objects, with the z where it ends, kept so it can be destroyed once
     /// the player is past it.
     /// </summary>
     struct LevelSection
@@ -112,7 +112,7 @@ public class LevelGenerator : MonoBehaviour
             GenerateSection(GetDifficultyValue(sectionNo));
         }
         // Walking backwards lets RemoveAt run without skipping entries; a section goes once its
-        // start is more than 5 tiles behind the player.
+        // end is more than 5 tiles behind the player.
         for (int i = sectionContainers.Count - 1; i >= 0; --i)
         {
             if (sectionContainers[i].EndPosition > player.transform.position.z - TileSize * 5)
