@@ -25,7 +25,7 @@ public class Dispatcher : IDispatcher
             // The batch is taken out first, so an action that calls Invoke on this thread queues
             // for the next call.
             Action[] batch = this.pending.ToArray();
-            pending.Clear();
+            this.pending.Clear();
             foreach (Action fn in batch)
             {
                 // These run while the lock is held, so an action that calls Invoke on another
